@@ -905,7 +905,7 @@ namespace EasyNaviBar
                 }
                 else
                 {
-                    if (group.GroupLayout == ENBGroupLayout.Dock)
+                    if (group.GroupLayout == ENBGroupLayout.None)
                     {
                         group.Controls.Add(control);
                         // Grouped controls are recorded without a group id; every lookup goes by
@@ -1167,11 +1167,11 @@ namespace EasyNaviBar
                 {
                     // Layout is suspended while the groups are moved, so the band lays out once.
                     bi.Value.SuspendLayout();
+                    SplitContainer sc = new SplitContainer();
+                    sc.Orientation = Orientation.Vertical;
+                    sc.Dock = System.Windows.Forms.DockStyle.Fill;
                     for (int i = 0; i < groups.Count; i++)
                     {
-                        SplitContainer sc = new SplitContainer();
-                        sc.Orientation = Orientation.Vertical;
-                        sc.Dock = System.Windows.Forms.DockStyle.Fill;
                         NaviGroupEx group = groups[i];
                         if(i==0)
                         {

@@ -87,4 +87,37 @@ namespace EasyNaviBar
         ShowMoreOptions = 3,
         AddOrRemoveButtons = 4
     }
+    /// <summary>
+    /// This Enum defines which scroll bars a text box shows.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum ENBScrollBars
+    {
+        /// <summary>
+        /// Values mirror WinForms ScrollBars, so casting to it or to RichTextBoxScrollBars keeps the meaning.
+        /// </summary>
+        None = System.Windows.Forms.ScrollBars.None,
+        Horizontal = System.Windows.Forms.ScrollBars.Horizontal,
+        Vertical = System.Windows.Forms.ScrollBars.Vertical,
+        Both = System.Windows.Forms.ScrollBars.Both
+    }
+    /// <summary>
+    /// This Enum defines the text and image alignment of a label.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum ENBContentAlignment
+    {
+        /// <summary>
+        /// Values mirror System.Drawing.ContentAlignment, so a direct cast gives the matching alignment.
+        /// </summary>
+        TopLeft = System.Drawing.ContentAlignment.TopLeft,
+        TopCenter = System.Drawing.ContentAlignment.TopCenter,
+        TopRight = System.Drawing.ContentAlignment.TopRight,
+        MiddleLeft = System.Drawing.ContentAlignment.MiddleLeft,
+        MiddleCenter = System.Drawing.ContentAlignment.MiddleCenter,
+        MiddleRight = System.Drawing.ContentAlignment.MiddleRight,
+        BottomLeft = System.Drawing.ContentAlignment.BottomLeft,
+        BottomCenter = System.Drawing.ContentAlignment.BottomCenter,
+        BottomRight = System.Drawing.ContentAlignment.BottomRight
+    }
 }

@@ -14,9 +14,8 @@ namespace EasyNaviBar.TypeConverters
 
         public static string GetPropName(ITypeDescriptorContext context)
         {
-            // PropertyName is read by reflection from the context's runtime type, so this throws
-            // if that type has no such property.
-            return context.GetType().GetProperty("PropertyName").GetValue(context,null).ToString();
+            // The name comes from the context's property descriptor, which every grid context has.
+            return context.PropertyDescriptor.Name;
 
         }
     }
