@@ -67,10 +67,15 @@ namespace EasyNaviBar.Tests
                 Assert.Equal("LayoutPanel", host.Find<FlowLayoutPanel>(p => p.Controls.Count == 1).Name);
                 Assert.Single(host.Find<NaviGroup>(g => g.Caption == "Tabled").Controls);
 
+                // each group but the last over a splitter, the first as high as it was
+                host.Bar.AddGroup("b", "last", "Last", 100, true);
                 host.Bar.CreateSplitters();
-                SplitContainer sc = Host.All<SplitContainer>(host.Bar).Single();
+                SplitContainer sc = Host.All<SplitContainer>(host.Bar).First();
                 Assert.Equal("Tabled", ((NaviGroup)sc.Panel1.Controls[0]).Caption);
-                Assert.Equal("Flow", ((NaviGroup)sc.Panel2.Controls[0]).Caption);
+                Assert.Equal(100, sc.Panel1.Height);
+                SplitContainer inner = (SplitContainer)sc.Panel2.Controls[0];
+                Assert.Equal("Flow", ((NaviGroup)inner.Panel1.Controls[0]).Caption);
+                Assert.Equal("Last", ((NaviGroup)inner.Panel2.Controls[0]).Caption);
             }
         }
 

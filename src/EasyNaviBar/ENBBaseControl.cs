@@ -705,6 +705,15 @@ namespace EasyNaviBar
             {
                 naviBar.RemoveBand(m_Bands[id]);
                 m_Bands.Remove(id);
+                // The band's groups, controls and property bags go with it, so their ids can be
+                // used again.
+                foreach (KeyValuePair<string, string> key in m_Groups.Keys.Where(k => k.Key == id).ToList())
+                    m_Groups.Remove(key);
+                foreach (ControlInfo info in m_Controls.Values.Where(c => c.BandId == id).ToList())
+                {
+                    m_Controls.Remove(info.ControlId);
+                    m_BagHolders.Remove(info.ControlId);
+                }
             }
         }
         
@@ -1167,21 +1176,28 @@ namespace EasyNaviBar
                 {
                     // Layout is suspended while the groups are moved, so the band lays out once.
                     bi.Value.SuspendLayout();
-                    SplitContainer sc = new SplitContainer();
-                    sc.Orientation = Orientation.Vertical;
-                    sc.Dock = System.Windows.Forms.DockStyle.Fill;
+                    // Every group but the last takes Panel1 of a container of its own, which sits
+                    // in Panel2 of the container before it; the last group takes the last Panel2.
+                    Control parent = bi.Value;
                     for (int i = 0; i < groups.Count; i++)
                     {
                         NaviGroupEx group = groups[i];
-                        if(i==0)
+                        if(i<groups.Count-1)
                         {
+                            SplitContainer sc = new SplitContainer();
+                            sc.Orientation = Orientation.Horizontal;
+                            sc.Dock = System.Windows.Forms.DockStyle.Fill;
+                            // Sized to the room it fills first, so the splitter can sit at the
+                            // group's height.
+                            sc.Size = parent.ClientSize;
                             sc.SplitterDistance = group.Height;
                             sc.Panel1.Controls.Add(group);
-                            bi.Value.Controls.Add(sc);
+                            parent.Controls.Add(sc);
+                            parent = sc.Panel2;
                         }
-                        else if(i==groups.Count-1)
+                        else
                         {
-                            sc.Panel2.Controls.Add(group);
+                            parent.Controls.Add(group);
                         }
                     }
                     bi.Value.ResumeLayout();
@@ -1293,7 +1309,9 @@ namespace EasyNaviBar
                 {
                     foreach (TreeNode tn in arr)
                     {
-                        tn.Nodes.Add(node);
+                        // A node can sit under one parent only, so each further parent gets a
+                        // copy.
+                        tn.Nodes.Add(tn == arr[0] ? node : (TreeNode)node.Clone());
                         // A parent whose cached flag is set expands as soon as it gets a child.
                         if (tn.Tag != null && (bool)tn.Tag)
                             tn.Expand();
@@ -1874,11 +1892,11 @@ namespace EasyNaviBar
 
         private void Control_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
-            // Only left clicks count. The URL is started inside the handler loop, so nothing opens
-            // while no event handler is registered.
+            // Only left clicks count. The URL is started once, and only while an event handler is
+            // registered.
             if (e.Button == System.Windows.Forms.MouseButtons.Left && m_events != null)
             {
-                foreach (IENBControlEvents handler in m_events)
+                if (m_events.Count > 0)
                 {
                     try
                     {
@@ -1998,8 +2016,10 @@ namespace EasyNaviBar
                 // entities.
                 readerSettings.DtdProcessing = DtdProcessing.Prohibit;
                 readerSettings.XmlResolver = null;
-                naviBar.Settings = (NaviBarSettings)xmlSer.Deserialize(XmlReader.Create(stream, readerSettings));
-                stream.Close();
+                // The file is closed even when it can't be read as settings.
+                using (stream)
+                using (XmlReader reader = XmlReader.Create(stream, readerSettings))
+                    naviBar.Settings = (NaviBarSettings)xmlSer.Deserialize(reader);
                 // The settings are stored first, and ApplySettings then lays out the bar from
                 // them.
                 naviBar.ApplySettings();
@@ -2110,7 +2130,7 @@ namespace EasyNaviBar
                 if (hImg != IntPtr.Zero)
                 {
                     img = Bitmap.FromHicon(hImg);
-                    PInvoker.DeleteObject(hImg);
+                    PInvoker.DestroyIcon(hImg);
                 }
                 else
                 {

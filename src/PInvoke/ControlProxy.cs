@@ -59,7 +59,7 @@ namespace PInvoke
                 // Index -4 replaces the region window's procedure, and the old one is kept for
                 // forwarding.
                 OldRegionWndProc = PInvoker.SetWindowLong(RegionHwnd, -4, NewRegionWndProc);
-                if (OldRegionWndProc.ToInt32() == 0)
+                if (OldRegionWndProc == IntPtr.Zero)
                 {
                     MessageBox.Show("Error=" + Marshal.GetLastWin32Error());
                 }

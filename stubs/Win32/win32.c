@@ -92,6 +92,12 @@ intptr_t SetWindowLong(intptr_t hwnd, int index, WNDPROC proc)
     return old;
 }
 
+/* the 64-bit name of the same call */
+intptr_t SetWindowLongPtr(intptr_t hwnd, int index, WNDPROC proc)
+{
+    return SetWindowLong(hwnd, index, proc);
+}
+
 intptr_t SendMessage(intptr_t hwnd, int msg, int wparam, int lparam)
 {
     WINDOW *w = find(hwnd, 0);
@@ -129,6 +135,11 @@ intptr_t LoadImage(intptr_t instance, const char *name, unsigned type, int cx, i
 }
 
 int DeleteObject(intptr_t object)
+{
+    return 1;
+}
+
+int DestroyIcon(intptr_t icon)
 {
     return 1;
 }
